@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace BRINOVIO.Common.HttpClient
+{
+    public interface IAccessTokenResolver
+    {
+        Task<string> GetAccessToken();
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace BRINOVIO.Common.Interfaces
+{
+    public interface IPeriod
+    {
+        DateTime SDate { get; set; }
+        DateTime? EDate { get; set; }
+    }
+}

@@ -1,0 +1,48 @@
+namespace BRINOVIO.Common.Logger
+{
+    using Microsoft.Extensions.Logging;
+    using Serilog.Context;
+    using Serilog.Events;
+    using System;
+
+    /// <summary>
+    /// Обертка над <see cref="ILogger"/>, добавляющая в контекст лога параметры <see cref="BrinovioLogParams"/>.
+    /// </summary>
+    public class LoggerWrapper : ILogger
+    {
+        private readonly ILogger _logger;
+
+        private readonly BrinovioLogParams _brinovioLogParams;
+
+        public LoggerWrapper(ILogger logger, BrinovioLogParams brinovioLogParams)
+        {
+            _logger = logger ?? throw new ArgumentNullException(nameof(logger));
+            _brinovioLogParams = brinovioLogParams ?? new BrinovioLogParams();
+        }
+
+        public IDisposable BeginScope<TState>(TState state)
+        {
+            return _logger.BeginScope(state);
+        }
+
+        public bool IsEnabled(LogLevel logLevel)
+        {
+            return _logger.IsEnabled(logLevel);
+        }
+
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+        {
+            var previousLevel = SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel;
+            SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = LogEventLevel.Debug;
+
+            using (LogContext.PushProperty("SecurityResult", _brinovioLogParams.SecurityResult.LogTitle))
+            using (LogContext.PushProperty("EventOperation", _brinovioLogParams.EventOperation))
+            using (LogContext.PushProperty("JournalType", _brinovioLogParams.JournalType.ToString()))
+            {
+                _logger.Log(logLevel, eventId, state, exception, formatter);
+            }
+
+            SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = previousLevel;
+        }
+    }
+}
