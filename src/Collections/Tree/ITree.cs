@@ -12,6 +12,11 @@ namespace BRINOVIO.Common.Collections.Tree
         ICollection<ITree> Children { get; set; }
     }
 
+    public interface ITree<T>
+    {
+        ICollection<T> Children { get; set; }
+    }
+
     public interface ITree<TKey, TParent, TChild>
         where TParent : ITree<TKey, TParent, TChild>
         where TChild: ITree<TKey, TParent, TChild>

@@ -13,7 +13,7 @@ namespace BRINOVIO.Common.ErrorsHandler.Extensions
             {
                 return (await task, null);
             }
-            catch (System.Net.Http.HttpRequestException ex)
+            catch (Exception ex) when (ex is System.Net.Http.HttpRequestException || ex.InnerException is System.Net.Http.HttpRequestException)
             {
                 return (default, new ProblemDetailsEx()
                 {
@@ -28,10 +28,8 @@ namespace BRINOVIO.Common.ErrorsHandler.Extensions
             {
                 ProblemDetailsEx problem = null;
 
-                if (ex.GetType().FullName == "Refit.ApiException")
+                if (ex is Refit.ApiException apiException)
                 {
-                    dynamic apiException = ex;
-
                     if (IsPropertyExist(apiException, "Content"))
                     {
                         problem = DeserializeContent<ProblemDetailsEx>(apiException.Content);
@@ -69,7 +67,7 @@ namespace BRINOVIO.Common.ErrorsHandler.Extensions
             if (obj is System.Dynamic.ExpandoObject)
                 return ((System.Collections.Generic.IDictionary<string, object>)obj).ContainsKey(name);
 
-            return obj.GetType().GetProperty(name) != null;
+            return obj.GetType().GetMember(name).Length > 0;
         }
 
         private static T DeserializeContent<T>(string content)
