@@ -29,7 +29,7 @@ namespace BRINOVIO.Common.Logger
         {
             if (_cachedTraceIdProperty == null || (string)((ScalarValue)_cachedTraceIdProperty.Value).Value != traceId)
             {
-                _cachedTraceIdProperty = propertyFactory.CreateProperty("TraceId", new ScalarValue(traceId));
+                _cachedTraceIdProperty = propertyFactory.CreateProperty("TraceId", traceId);
             }
 
             logEvent.AddPropertyIfAbsent(_cachedTraceIdProperty);
@@ -42,7 +42,7 @@ namespace BRINOVIO.Common.Logger
         {
             if (_cachedSpanIdProperty == null || (string)((ScalarValue)_cachedSpanIdProperty.Value).Value != spanId)
             {
-                _cachedSpanIdProperty = propertyFactory.CreateProperty("SpanId", new ScalarValue(spanId));
+                _cachedSpanIdProperty = propertyFactory.CreateProperty("SpanId", spanId);
             }
 
             logEvent.AddPropertyIfAbsent(_cachedSpanIdProperty);
