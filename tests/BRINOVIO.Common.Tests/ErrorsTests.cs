@@ -30,7 +30,7 @@ public class ErrorsTests
     /// <summary>
     /// Service B: throws the problem or exception that the path names.
     /// </summary>
-    private static Task<IHost> StartB(bool serilog = false) => TestService.Start(endpoints =>
+    private static Task<IHost> StartB() => TestService.Start(endpoints =>
     {
         endpoints.MapGet("/b/{kind}", (string kind) =>
         {
@@ -48,7 +48,7 @@ public class ErrorsTests
         endpoints.MapGet("/culture", () => CultureInfo.CurrentCulture.Name);
         endpoints.MapGet("/signin", (HttpContext context, string email, string sub) => context.SignInAsync(new ClaimsPrincipal(new ClaimsIdentity(
             new[] { new Claim("email", email), new Claim("sub", sub) }.Where(claim => claim.Value != ""), "Cookies"))));
-    }, serilog);
+    });
 
     /// <summary>
     /// Service A: calls B through its typed client and answers with what it got.
@@ -81,7 +81,7 @@ public class ErrorsTests
     public async Task Service_answers_an_exception_with_its_problem_and_logs_it_by_category(
         string kind, int status, string type, string level, LogEventLevel logLevel, string journal)
     {
-        using var b = await StartB(serilog: true);
+        using var b = await StartB();
 
         var (code, problem) = await Get(b, "/b/" + kind);
 
@@ -107,7 +107,7 @@ public class ErrorsTests
     [InlineData("", "not-a-guid", "UnknownUser")]
     public async Task Log_events_of_a_signed_in_user_carry_the_user_name(string email, string sub, string userName)
     {
-        using var b = await StartB(serilog: true);
+        using var b = await StartB();
         var client = b.GetTestClient();
         var signIn = await client.GetAsync($"/signin?email={email}&sub={sub}");
         client.DefaultRequestHeaders.Add("Cookie", signIn.Headers.GetValues("Set-Cookie"));

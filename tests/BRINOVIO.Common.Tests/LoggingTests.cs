@@ -17,7 +17,7 @@ public class LoggingTests
         {
             endpoints.MapGet("/log", (ILogger<LoggingTests> logger) => logger.LogInformation("Внутри запроса"));
             endpoints.MapGet("/denied", string () => throw new UnauthorizedAccessException("Нет доступа"));
-        }, serilog: true, settings);
+        }, settings);
 
     [Fact]
     public async Task Events_in_a_request_carry_its_trace_and_the_span_goes_to_the_tracer_endpoint()

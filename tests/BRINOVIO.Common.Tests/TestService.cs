@@ -21,14 +21,14 @@ using Serilog.Events;
 namespace BRINOVIO.Common.Tests;
 
 /// <summary>
-/// A service on a test server, joined to the library as a service's startup joins it; with
-/// serilog, UseBrinovioSerilog also writes every event to Captured.
+/// A service on a test server, joined to the library as a service's startup joins it;
+/// UseBrinovioSerilog also writes every event to Captured.
 /// </summary>
 public static class TestService
 {
     public static readonly List<LogEvent> Captured = new();
 
-    public static async Task<IHost> Start(Action<IEndpointRouteBuilder> endpoints, bool serilog = false,
+    public static async Task<IHost> Start(Action<IEndpointRouteBuilder> endpoints,
         Dictionary<string, string> settings = null, Action<IServiceCollection> services = null)
     {
         Captured.Clear();
@@ -41,10 +41,7 @@ public static class TestService
                 ["Serilog:Using:0"] = typeof(TestService).Assembly.GetName().Name,
                 ["Serilog:WriteTo:0:Name"] = nameof(Capture),
             }).AddInMemoryCollection(settings ?? new()));
-            if (serilog)
-            {
-                web.UseBrinovioSerilog();
-            }
+            web.UseBrinovioSerilog();
             web.ConfigureServices(collection =>
             {
                 collection.AddRouting().AddHttpContextAccessor();
@@ -113,7 +110,7 @@ public static class TestService
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             => Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK)
             {
-                Content = new StringContent($"\"{request.Headers.Authorization}\"", System.Text.Encoding.UTF8, "application/json")
+                Content = new StringContent($"{request.Headers.Authorization}")
             });
     }
 }

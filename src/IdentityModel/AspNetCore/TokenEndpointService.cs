@@ -49,7 +49,7 @@ namespace IdentityModel.AspNetCore
 
             return await _httpClientFactory.CreateClient("tokenClient").RevokeTokenAsync(new TokenRevocationRequest
             {
-                Address = configuration.AdditionalData["revocation_endpoint"].ToString(),
+                Address = configuration.RevocationEndpoint,
                 ClientId = options.ClientId,
                 ClientSecret = options.ClientSecret,
                 Token = refreshToken,
