@@ -1,7 +1,8 @@
 /*
- * Accepts a value as a taxpayer number only if its text is all digits, has 10, 11 or 12
- * characters, and ends in a digit equal to a weighted checksum of the digits before it. A null
- * value becomes an empty string, which passes the digit test but fails every length check.
+ * Accepts a value as a taxpayer number only if its text is all digits, has 10 or 12 characters,
+ * and ends in a digit equal to a weighted checksum of the digits before it; a 12-digit value's
+ * 11th digit must also equal the checksum of the ten before it. A null value becomes an empty
+ * string, which passes the digit test but fails every length check.
  */
 using System;
 using System.Linq;
@@ -47,9 +48,9 @@ namespace BRINOVIO.Common.Validations
             {
                 return Convert.ToInt32(inn.Substring(9, 1)) == KontrSumINN(10, inn);
             }
-            else if (len == 11)
+            else if (len == 12 && Convert.ToInt32(inn.Substring(10, 1)) != KontrSumINN(11, inn))
             {
-                return Convert.ToInt32(inn.Substring(10, 1)) == KontrSumINN(11, inn);
+                return false;
             }
             return len == 12
                 ? Convert.ToInt32(inn.Substring(11, 1)) == KontrSumINN(12, inn)

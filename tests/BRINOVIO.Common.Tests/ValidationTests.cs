@@ -22,6 +22,8 @@ public class ValidationTests
     [InlineData("77070838A3", false)]
     [InlineData("500100732259", true)]
     [InlineData("500100732258", false)]
+    [InlineData("500100732241", false)]
+    [InlineData("50010073225", false)]
     [InlineData("770708389", false)]
     [InlineData(null, false)]
     public void INN_check_digits_decide(string inn, bool valid)
