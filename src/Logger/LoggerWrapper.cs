@@ -14,6 +14,8 @@ namespace BRINOVIO.Common.Logger
 
         private readonly BrinovioLogParams _brinovioLogParams;
 
+        private static readonly object _minimumLevelLock = new object();
+
         public LoggerWrapper(ILogger logger, BrinovioLogParams brinovioLogParams)
         {
             _logger = logger ?? throw new ArgumentNullException(nameof(logger));
@@ -32,17 +34,20 @@ namespace BRINOVIO.Common.Logger
 
         public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
         {
-            var previousLevel = SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel;
-            SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = LogEventLevel.Debug;
-
-            using (LogContext.PushProperty("SecurityResult", _brinovioLogParams.SecurityResult.LogTitle))
-            using (LogContext.PushProperty("EventOperation", _brinovioLogParams.EventOperation))
-            using (LogContext.PushProperty("JournalType", _brinovioLogParams.JournalType.ToString()))
+            lock (_minimumLevelLock)
             {
-                _logger.Log(logLevel, eventId, state, exception, formatter);
-            }
+                var previousLevel = SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel;
+                SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = LogEventLevel.Debug;
 
-            SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = previousLevel;
+                using (LogContext.PushProperty("SecurityResult", _brinovioLogParams.SecurityResult.LogTitle))
+                using (LogContext.PushProperty("EventOperation", _brinovioLogParams.EventOperation))
+                using (LogContext.PushProperty("JournalType", _brinovioLogParams.JournalType.ToString()))
+                {
+                    _logger.Log(logLevel, eventId, state, exception, formatter);
+                }
+
+                SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = previousLevel;
+            }
         }
     }
 }

@@ -27,12 +27,13 @@ namespace BRINOVIO.Common.Logger
             ILogEventPropertyFactory propertyFactory, 
             string traceId)
         {
-            if (_cachedTraceIdProperty == null || (string)((ScalarValue)_cachedTraceIdProperty.Value).Value != traceId)
+            var property = _cachedTraceIdProperty;
+            if (property == null || (string)((ScalarValue)property.Value).Value != traceId)
             {
-                _cachedTraceIdProperty = propertyFactory.CreateProperty("TraceId", traceId);
+                _cachedTraceIdProperty = property = propertyFactory.CreateProperty("TraceId", traceId);
             }
 
-            logEvent.AddPropertyIfAbsent(_cachedTraceIdProperty);
+            logEvent.AddPropertyIfAbsent(property);
         }
 
         void AddSpanIdProperty(
@@ -40,12 +41,13 @@ namespace BRINOVIO.Common.Logger
             ILogEventPropertyFactory propertyFactory, 
             string spanId)
         {
-            if (_cachedSpanIdProperty == null || (string)((ScalarValue)_cachedSpanIdProperty.Value).Value != spanId)
+            var property = _cachedSpanIdProperty;
+            if (property == null || (string)((ScalarValue)property.Value).Value != spanId)
             {
-                _cachedSpanIdProperty = propertyFactory.CreateProperty("SpanId", spanId);
+                _cachedSpanIdProperty = property = propertyFactory.CreateProperty("SpanId", spanId);
             }
 
-            logEvent.AddPropertyIfAbsent(_cachedSpanIdProperty);
+            logEvent.AddPropertyIfAbsent(property);
         }
     }
 }

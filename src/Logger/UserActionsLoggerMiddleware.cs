@@ -136,11 +136,11 @@ namespace BRINOVIO.Common.Logger
             var eventOperation = $"{context.Request.Method}:{context.Request.Path}";
             var fullPath = $"{context.Request.Scheme}://{context.Request.Host}{context.Request.Path}{context.Request.QueryString}";
 
-            var startActionMessage = "Начато выполнение: " + fullPath;
+            var startActionMessage = "Начато выполнение: {FullPath:l}";
 
             _loggerFactory.CreateLogger<UserActionsLoggerMiddleware>()
                 .UserActions(eventOperation, SecurityResult.Start)
-                .Log(startActionMessage);
+                .Log(startActionMessage, fullPath);
         }
 
         void LogFinishAction(HttpContext context, SecurityResult securityResult, string resultDescription = null)
@@ -152,13 +152,13 @@ namespace BRINOVIO.Common.Logger
             var ms = (int)((TimeSpan)(userActionContext.FinishTime - userActionContext.StartTime)).TotalMilliseconds;
 
             var finishActionMessage = 
-                "Выполнение завершено с результатом: " + resultDescription + "; "
+                "Выполнение завершено с результатом: {ResultDescription:l}; "
                 + $"StatusCode: {context.Response.StatusCode} {context.Response.ContentType}; Время выполнения: {ms} ms; " + "{@UserActionDetail}"
                 ;
 
             _loggerFactory.CreateLogger<UserActionsLoggerMiddleware>()
                 .UserActions(eventOperation, securityResult)
-                .Log(finishActionMessage, userActionContext);
+                .Log(finishActionMessage, resultDescription, userActionContext);
         }
         #endregion
     }

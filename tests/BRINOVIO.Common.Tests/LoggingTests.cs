@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using BRINOVIO.Common.Logger;
 using Microsoft.AspNetCore.Builder;
@@ -17,6 +18,13 @@ public class LoggingTests
         {
             endpoints.MapGet("/log", (ILogger<LoggingTests> logger) => logger.LogInformation("Внутри запроса"));
             endpoints.MapGet("/denied", string () => throw new UnauthorizedAccessException("Нет доступа"));
+            endpoints.MapGet("/log-many", (ILogger<LoggingTests> logger) =>
+            {
+                for (var i = 0; i < 20000; i++)
+                {
+                    logger.LogInformation("Трасса {Expected}", Activity.Current.TraceId.ToHexString());
+                }
+            });
         }, settings);
 
     [Fact]
@@ -51,6 +59,18 @@ public class LoggingTests
         context.Response.Close();
         Assert.Equal(traceId, (string)span["traceId"]);
         Assert.Equal(typeof(LoggingTests).Assembly.GetName().Name, (string)span["serviceName"]);
+    }
+
+    [Fact]
+    public async Task Concurrent_requests_keep_their_own_trace_ids()
+    {
+        using var host = await StartService();
+
+        await Task.WhenAll(Enumerable.Range(0, 4).Select(_ => Task.Run(() => host.GetTestClient().GetAsync("/log-many"))));
+
+        var events = TestService.Captured.Where(e => e.Properties.ContainsKey("Expected")).ToList();
+        Assert.Equal(80000, events.Count);
+        Assert.All(events, e => Assert.Equal(e.Property("Expected"), e.Property("TraceId")));
     }
 
     [Theory]
@@ -101,6 +121,33 @@ public class LoggingTests
             (LogEventLevel.Information, "UserActions", "None", "Открыть"),
             (LogEventLevel.Information, "Administration", "None", method),
         }, events);
+    }
+
+    [Fact]
+    public async Task Overlapping_journal_loggers_restore_the_BRINOVIO_level()
+    {
+        using var host = await StartService(new() { ["Serilog:MinimumLevel:Override:BRINOVIO"] = "Warning" });
+        using var firstInside = new ManualResetEventSlim();
+        using var secondInside = new ManualResetEventSlim();
+        using var firstDone = new ManualResetEventSlim();
+        var first = new LoggerWrapper(new CallbackLogger(() => { firstInside.Set(); secondInside.Wait(500); }), null);
+        var second = new LoggerWrapper(new CallbackLogger(() => { secondInside.Set(); firstDone.Wait(500); }), null);
+
+        var firstTask = Task.Factory.StartNew(() => { first.LogWarning("Первый"); firstDone.Set(); }, TaskCreationOptions.LongRunning);
+        firstInside.Wait();
+        await Task.WhenAll(firstTask, Task.Factory.StartNew(() => second.LogWarning("Второй"), TaskCreationOptions.LongRunning));
+
+        Assert.Equal(LogEventLevel.Warning, SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel);
+    }
+
+    private class CallbackLogger(Action callback) : ILogger
+    {
+        public IDisposable BeginScope<TState>(TState state) where TState : notnull => null;
+
+        public bool IsEnabled(LogLevel logLevel) => true;
+
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+            => callback();
     }
 
     [Theory]
