@@ -14,7 +14,7 @@ using System.Reflection;
 namespace BRINOVIO.Common.Enums
 {
     /// <summary>
-    /// Marker with no members; only its presence is tested when GetProperyValuesFor filters
+    /// Marker with no members; only its presence is tested when GetPropertyValuesFor filters
     /// properties by attribute type.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property)]
@@ -34,7 +34,7 @@ namespace BRINOVIO.Common.Enums
         /// <param name="onlyForAttributeType">
         /// Returns only properties that has specified attribute
         /// </param>
-        private static string[] GetProperyValuesFor(Type type, Type onlyForAttributeType = null)
+        private static string[] GetPropertyValuesFor(Type type, Type onlyForAttributeType = null)
         {
             var types = new List<string>();
 
@@ -112,7 +112,7 @@ namespace BRINOVIO.Common.Enums
             /// typeof(UserFormOnlyAttribute). As written, no Profile property carries that
             /// attribute, so such a call returns an empty array.
             /// </summary>
-            public static string[] GetAllClaimTypes(Type onlyForAttributeType = null) => BrinovioClaims.GetProperyValuesFor(typeof(Profile), onlyForAttributeType);
+            public static string[] GetAllClaimTypes(Type onlyForAttributeType = null) => BrinovioClaims.GetPropertyValuesFor(typeof(Profile), onlyForAttributeType);
         }
 
         public static class Balances
@@ -122,7 +122,7 @@ namespace BRINOVIO.Common.Enums
             public static string ViewAllowedPoint => UriPrefix + "ViewAllowedPoint";
             public static string EditAllowedPoint => UriPrefix + "EditAllowedPoint";
 
-            public static string[] GetAllClaimTypes() => BrinovioClaims.GetProperyValuesFor(typeof(Balances));
+            public static string[] GetAllClaimTypes() => BrinovioClaims.GetPropertyValuesFor(typeof(Balances));
         }
 
         public static class BillMoney
@@ -130,21 +130,21 @@ namespace BRINOVIO.Common.Enums
             const string UriPrefix = "http://brinovio.tn/BillMoney/";
             public static string Privilege => UriPrefix + "Privilege";
             public static string AllowedOST => UriPrefix + "AllowedOST";
-            public static string[] GetAllClaimTypes() => BrinovioClaims.GetProperyValuesFor(typeof(BillMoney));
+            public static string[] GetAllClaimTypes() => BrinovioClaims.GetPropertyValuesFor(typeof(BillMoney));
         }
 
         public static class MessageService
         {
             const string UriPrefix = "http://brinovio.tn/Messages/";
             public static string Privilege => UriPrefix + "Privilege";
-            public static string[] GetAllClaimTypes() => BrinovioClaims.GetProperyValuesFor(typeof(MessageService));
+            public static string[] GetAllClaimTypes() => BrinovioClaims.GetPropertyValuesFor(typeof(MessageService));
         }
 
         public static class Orem
         {
             const string UriPrefix = "http://brinovio.tn/Orem/";
             public static string AllowedGTP => UriPrefix + "AllowedGTP";
-            public static string[] GetAllClaimTypes() => BrinovioClaims.GetProperyValuesFor(typeof(Orem));
+            public static string[] GetAllClaimTypes() => BrinovioClaims.GetPropertyValuesFor(typeof(Orem));
         }
     }
 }

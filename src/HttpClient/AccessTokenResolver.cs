@@ -66,7 +66,7 @@ namespace BRINOVIO.Common.HttpClient
 
                 if (response.IsError)
                 {
-                    EnsureAndThorwIfException(response.Exception);
+                    EnsureAndThrowIfException(response.Exception);
                     throw new Exception(response.ErrorDescription ?? response.Error);
                 }
 
@@ -89,7 +89,7 @@ namespace BRINOVIO.Common.HttpClient
             public DateTimeOffset ExpireTime { get; set; }
         }
 
-        private void EnsureAndThorwIfException(Exception ex)
+        private void EnsureAndThrowIfException(Exception ex)
         {
             if (ex != null)
             {

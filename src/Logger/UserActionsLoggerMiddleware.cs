@@ -43,7 +43,7 @@ namespace BRINOVIO.Common.Logger
             }
             catch (Exception ex)
             {
-                (securityResult, resultDescription) = PareseException(ex);
+                (securityResult, resultDescription) = ParseException(ex);
                 throw;
             }
             finally
@@ -70,9 +70,9 @@ namespace BRINOVIO.Common.Logger
         }
         #endregion
 
-        #region Parese
+        #region Parse
 
-        (SecurityResult, string) PareseException(Exception ex)
+        (SecurityResult, string) ParseException(Exception ex)
         {
             var secResult = SecurityResult.None;
             string resultDescription = null;

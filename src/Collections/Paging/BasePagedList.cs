@@ -28,7 +28,7 @@ namespace BRINOVIO.Common.Collections.Paging
 		/*!
 		 * @constructor constructor
 		 * @param IEnumerable<T> rows The rows of the paged list
-		 * @param uin limit  Limit count of elements
+		 * @param uint limit  Limit count of elements
 		 * @param uint offset Offset of the first element
 		 * @param uint total Total count of elements
 		 */
