@@ -42,9 +42,9 @@ namespace BRINOVIO.Common.HttpClient
             }
 
             string tokenCacheId = settings.ClientId + ":" + settings.Scopes;
-            using (SHA256 sHA256Managed = SHA256.Create())
+            using (SHA256 sha256 = SHA256.Create())
             {
-                tokenCacheId = BitConverter.ToString(sHA256Managed.ComputeHash(new UTF8Encoding().GetBytes(tokenCacheId)));
+                tokenCacheId = BitConverter.ToString(sha256.ComputeHash(new UTF8Encoding().GetBytes(tokenCacheId)));
             }
 
             TokenDto token;

@@ -28,14 +28,14 @@ namespace BRINOVIO.Common.Logger
             if (context == null)
                 throw new ArgumentNullException(nameof(context));
 
-            string cUser = "Anonymous";
+            string userName = "Anonymous";
             if (context.User.Identity.IsAuthenticated)
             {
-                cUser = context.User.GetUserEmail() ?? context.User.GetUserGUID()?.ToString() ?? "UnknownUser";
+                userName = context.User.GetUserEmail() ?? context.User.GetUserGUID()?.ToString() ?? "UnknownUser";
                     
             }
 
-            using (LogContext.PushProperty("UserName", cUser))
+            using (LogContext.PushProperty("UserName", userName))
             {
                 await _next.Invoke(context);
             }

@@ -79,11 +79,11 @@ namespace BRINOVIO.Common.Logger
 
         public static IWebHostBuilder UseBrinovioSerilog(this IWebHostBuilder hostBuilder)
         {
-            var consulUrlKey = $"Services:Elasticsearch:BaseUri";
+            var elasticsearchUriKey = "Services:Elasticsearch:BaseUri";
 
-            var platePath = Assembly.GetEntryAssembly().GetName().Name.Split('.');
-            string appName = platePath.Length > 1 ? platePath[1] : platePath[0];
-            hostBuilder.UseBrinovioSerilog(consulUrlKey, appName);
+            var assemblyNameParts = Assembly.GetEntryAssembly().GetName().Name.Split('.');
+            string appName = assemblyNameParts.Length > 1 ? assemblyNameParts[1] : assemblyNameParts[0];
+            hostBuilder.UseBrinovioSerilog(elasticsearchUriKey, appName);
             return hostBuilder;
         }
 

@@ -40,18 +40,18 @@ public class ProblemDetailsLogger : IProblemDetailsLogger
         // A new logger is made on every call because the category depends on the exception.
         _logger = _loggerFactory.CreateLogger(contextName);
 
-        const string method = "{@problemDetails}";
+        const string messageTemplate = "{@problemDetails}";
 
         // Only Warning logs as a warning, and every other level logs as Error.
         var level = problemDetails.Level == ErrorLevel.Warning ? LogLevel.Warning : LogLevel.Error;
 
         if (problemDetails is BrinovioProblemDetails {Category: ProblemCategory.Business})
             ((ILogger)BrinovioLogger.Business(_logger, "LogProblemDetails-BusinessProblem"))
-                .Log(level, exception, method, problemDetails);
+                .Log(level, exception, messageTemplate, problemDetails);
         else if (problemDetails is BrinovioProblemDetails {Category: ProblemCategory.Authentication})
             BrinovioLogger.Auth(_logger, SecurityResult.Denied, "LogProblemDetails-AuthorizationProblem")
-                .Log(exception, method, problemDetails);
+                .Log(exception, messageTemplate, problemDetails);
         else
-            _logger.Log(level, exception, method, problemDetails);
+            _logger.Log(level, exception, messageTemplate, problemDetails);
     }
 }
