@@ -15,7 +15,7 @@ namespace BRINOVIO.Common.Alerts
             Info
         }
 
-        public AlertMessage(ProblemDetailsEx problemData) : this(problemData.Detail, problemData.Title, (Enum)problemData.Level, true, 0)
+        public AlertMessage(ProblemDetailsEx problemData) : this(problemData.Detail, problemData.Title, problemData.Level, true, 0)
         {
         }
         public AlertMessage(string message, string title = "", ErrorLevel level = ErrorLevel.Info, bool canClose = true, int fadeSeconds = 0)

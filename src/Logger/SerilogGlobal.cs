@@ -103,7 +103,7 @@ namespace BRINOVIO.Common.Logger
                     var serviceName = serviceProvider.GetRequiredService<IWebHostEnvironment>().ApplicationName;
 
                     IReporter reporter = jaegerConfig?.GetValue<string>("JAEGER_ENDPOINT") is var endpoint && endpoint != null
-                        ? (IReporter)new RemoteReporter.Builder()
+                        ? new RemoteReporter.Builder()
                             .WithSender(new Jaeger.Configuration.SenderConfiguration(loggerFactory)
                                 .WithEndpoint(endpoint)
                                 .GetSender())

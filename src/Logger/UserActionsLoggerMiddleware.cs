@@ -149,7 +149,7 @@ namespace BRINOVIO.Common.Logger
 
             var userActionContext = (UserActionLogDetail)context.Items[USER_ACTION_LOG_CONTEXT_KEY];
 
-            var ms = (int)((TimeSpan)(userActionContext.FinishTime - userActionContext.StartTime)).TotalMilliseconds;
+            var ms = (int)(userActionContext.FinishTime - userActionContext.StartTime).TotalMilliseconds;
 
             var finishActionMessage = 
                 "Выполнение завершено с результатом: {ResultDescription:l}; "

@@ -73,7 +73,7 @@ namespace BRINOVIO.Common.Specification
         protected Expression CompositeExpression { set {
 
                 var paramExpr = Expression.Parameter(typeof(T));
-                var exprBody = (Expression)new ParameterReplacer(paramExpr).Visit(value);
+                var exprBody = new ParameterReplacer(paramExpr).Visit(value);
                
                 _compositeExpressionSave = Expression.Lambda<Func<T, bool>>(exprBody, paramExpr);
             } }
@@ -124,7 +124,7 @@ namespace BRINOVIO.Common.Specification
     {
         public LinqNotSpecification(ILinqSpecification<T> left)
         {
-            CompositeExpression = Expression.Not(left.AsExpression().Body);;
+            CompositeExpression = Expression.Not(left.AsExpression().Body);
         }
     }
 

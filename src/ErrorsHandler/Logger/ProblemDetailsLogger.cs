@@ -46,7 +46,7 @@ public class ProblemDetailsLogger : IProblemDetailsLogger
         var level = problemDetails.Level == ErrorLevel.Warning ? LogLevel.Warning : LogLevel.Error;
 
         if (problemDetails is BrinovioProblemDetails {Category: ProblemCategory.Business})
-            ((ILogger)BrinovioLogger.Business(_logger, "LogProblemDetails-BusinessProblem"))
+            BrinovioLogger.Business(_logger, "LogProblemDetails-BusinessProblem")
                 .Log(level, exception, messageTemplate, problemDetails);
         else if (problemDetails is BrinovioProblemDetails {Category: ProblemCategory.Authentication})
             BrinovioLogger.Auth(_logger, SecurityResult.Denied, "LogProblemDetails-AuthorizationProblem")

@@ -42,7 +42,7 @@ namespace IdentityModel.AspNetCore
         {
             // Only the scheme whose name equals the default sign-in scheme gets the events type;
             // other cookie schemes keep whatever events they had.
-            if (!(name != _scheme.Name))
+            if (name == _scheme.Name)
             {
                 options.EventsType = typeof(AutomaticTokenManagementCookieEvents);
             }
