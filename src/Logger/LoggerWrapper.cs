@@ -39,9 +39,9 @@ namespace BRINOVIO.Common.Logger
                 var previousLevel = SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel;
                 SerilogGlobal.BrinovioMinimumLogLevel.MinimumLevel = LogEventLevel.Debug;
 
-                using (LogContext.PushProperty("SecurityResult", _brinovioLogParams.SecurityResult.LogTitle))
-                using (LogContext.PushProperty("EventOperation", _brinovioLogParams.EventOperation))
-                using (LogContext.PushProperty("JournalType", _brinovioLogParams.JournalType.ToString()))
+                using (LogContext.PushProperty(LogConstants.SECURITY_RESULT, _brinovioLogParams.SecurityResult.LogTitle))
+                using (LogContext.PushProperty(LogConstants.EVENT_OPERATION, _brinovioLogParams.EventOperation))
+                using (LogContext.PushProperty(LogConstants.JOURNAL_TYPE, _brinovioLogParams.JournalType.ToString()))
                 {
                     _logger.Log(logLevel, eventId, state, exception, formatter);
                 }

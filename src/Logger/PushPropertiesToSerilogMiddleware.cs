@@ -35,7 +35,7 @@ namespace BRINOVIO.Common.Logger
                     
             }
 
-            using (LogContext.PushProperty("UserName", userName))
+            using (LogContext.PushProperty(LogConstants.USER_NAME, userName))
             {
                 await _next.Invoke(context);
             }

@@ -36,7 +36,7 @@ namespace BRINOVIO.Common.Logger
 
             if (e != null)
             {
-                var property = e.Properties.FirstOrDefault(x => x.Key == "JournalType");
+                var property = e.Properties.FirstOrDefault(x => x.Key == LogConstants.JOURNAL_TYPE);
 
                 if (property.Key != null && property.Value != null)
                 {
@@ -138,11 +138,11 @@ namespace BRINOVIO.Common.Logger
                     .MinimumLevel.Override("BRINOVIO", loggingLevelSwitch) // Динамическая настройка минимального уровня логирования для пространства имен "BRINOVIO".
                     .Enrich.FromLogContext()
                     .Enrich.WithMachineName()
-                    .Enrich.WithProperty("ServiceName", applicationName)
-                    .Enrich.WithProperty("UserName", "Anonymous")
-                    .Enrich.WithProperty("JournalType", LogJournalTypeEnum.Application.ToString())
-                    .Enrich.WithProperty("SecurityResult", SecurityResult.None.LogTitle)
-                    .Enrich.WithProperty("EventOperation", "None")
+                    .Enrich.WithProperty(LogConstants.SERVICE_NAME, applicationName)
+                    .Enrich.WithProperty(LogConstants.USER_NAME, "Anonymous")
+                    .Enrich.WithProperty(LogConstants.JOURNAL_TYPE, LogJournalTypeEnum.Application.ToString())
+                    .Enrich.WithProperty(LogConstants.SECURITY_RESULT, SecurityResult.None.LogTitle)
+                    .Enrich.WithProperty(LogConstants.EVENT_OPERATION, "None")
                     .Enrich.With<TracingEnricher>()
                     .WriteTo.Console(outputTemplate: "[{Timestamp:HH:mm:ss} {TraceId} {Level:u3}] {Message:lj} [op: {EventOperation}] {NewLine} {Exception}")
                     .WriteTo.File($"Logs/{applicationName}-{date}.txt",

@@ -55,7 +55,7 @@ namespace BRINOVIO.Common.Logger
 
         #region Init
 
-        const string USER_ACTION_LOG_CONTEXT_KEY = "_USERACTION_LOG_CONTEXT";
+        const string USER_ACTION_LOG_CONTEXT_KEY = LogConstants.USERACTION_HTTPCONTEXT_KEY;
 
         static void CreateUserActionContext(HttpContext context)
         {

@@ -37,7 +37,7 @@ public class ValidationsProblem: BrinovioProblemDetails
     private void InitData(string detail, IDictionary<string, List<string>> errors)
     {
         Title = "Некорректные данные.";
-        Type = "/Problems/Validation";
+        Type = ProblemTypes.ValidationProblem;
         Level = ErrorLevel.Warning;
         Category = ProblemCategory.Business;
         Status = 400;

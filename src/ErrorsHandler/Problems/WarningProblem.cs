@@ -22,7 +22,7 @@ public class WarningProblem : BrinovioProblemDetails
     private void InitData(string detail, object data)
     {
         Title = "Предупреждение";
-        Type = "/Warning/Error";
+        Type = ProblemTypes.WarningProblem;
         Level = ErrorLevel.Warning;
         Category = ProblemCategory.Business;
         Status = 400;
