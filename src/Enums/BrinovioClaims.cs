@@ -26,7 +26,7 @@ namespace BRINOVIO.Common.Enums
     public static class BrinovioClaims
     {
         const string UriPrefix = "http://brinovio.tn/";
-        #region MyRegion
+        #region Claim lists
 
         /// <summary>
         /// Returns publicly available constants from given type
